@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Collections.ObjectModel;
+using System.Data.Linq;
+using System.Xml.Linq;
+using System.ComponentModel;
+using JokeDiggerContext;
+
+namespace JokeOperateDB
+{
+    public class OperateDB : INotifyPropertyChanged
+    {
+        private JokeDateContext toDoDB;
+        private ObservableCollection<JokeItem> _allJokeItems;
+
+        /// <summary>
+        /// The connection string is handed unchanged to the context; AllJokeItems stays null until
+        /// LoadCollectionsFromDatabase runs.
+        /// </summary>
+        public OperateDB(string toDoDBConnectionString)
+        {
+            toDoDB = new JokeDateContext(toDoDBConnectionString);
+        }
+
+        public ObservableCollection<JokeItem> AllJokeItems
+        {
+            get
+            {
+                return _allJokeItems;
+            }
+            set
+            {
+                _allJokeItems = value;
+                NotifyPropertyChanged("AllJokeItems");
+            }
+        }
+        public void SaveChangesToDB()
+        {
+            toDoDB.SubmitChanges();
+        }
+        /// <summary>
+        /// Replaces the whole collection, so bindings to the old instance must be refreshed through
+        /// the change notification.
+        /// </summary>
+        public void LoadCollectionsFromDatabase()
+        {
+            var toDoItemsInDB = from JokeItem todo in toDoDB.Items
+                                select todo;
+            AllJokeItems = new ObservableCollection<JokeItem>(toDoItemsInDB);
+        }
+        /// <summary>
+        /// Submits before adding to the collection so the item shown already carries its
+        /// database-assigned JokeId; a failed submit throws and the collection is left unchanged.
+        /// </summary>
+        public void AddToDoItem(JokeItem newToDoItem)
+        {
+            toDoDB.Items.InsertOnSubmit(newToDoItem);
+            toDoDB.SubmitChanges();
+            AllJokeItems.Add(newToDoItem);
+        }
+        /// <summary>
+        /// Removes from the collection first; if the submit then fails, the item is gone from the
+        /// view but still in the database.
+        /// </summary>
+        public void DeleteToDoItem(JokeItem toDoForDelete)
+        {
+            AllJokeItems.Remove(toDoForDelete);
+            toDoDB.Items.DeleteOnSubmit(toDoForDelete);
+            toDoDB.SubmitChanges();
+        }
+        public event PropertyChangedEventHandler PropertyChanged;
+        private void NotifyPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
