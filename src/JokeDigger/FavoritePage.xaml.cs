@@ -26,8 +26,11 @@ namespace JokeDigger
         private void listSms_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The list count and selected index go into App fields for the next page to read.
-            // SelectedIndex is -1 when the selection is cleared, which this handler also receives.
+            // SelectedIndex is -1 when the selection is cleared (as when the selected favourite is
+            // deleted); that is ignored.
             ListBox lb = sender as ListBox;
+            if (lb.SelectedIndex == -1)
+                return;
             (Application.Current as App).arrayCount = lb.Items.Count;
             (Application.Current as App).arrayId = lb.SelectedIndex;
             NavigationService.Navigate(new Uri("/FavoriteSmsPage.xaml", UriKind.Relative));

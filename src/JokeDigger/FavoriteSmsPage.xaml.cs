@@ -62,7 +62,9 @@ namespace JokeDigger
         /// </summary>
         private void ApplicationBarIconButton_Delete(object sender, EventArgs e)
         {
-            
+            // Nothing is shown once the list is empty, so there is nothing to delete.
+            if (((App)Application.Current).arrayId < 0 || ((App)Application.Current).arrayId >= ((App)Application.Current).arrayCount)
+                return;
            
            ((App)Application.Current).arrayCount--;
            int tempid =((App)Application.Current).arrayId;
@@ -82,13 +84,11 @@ namespace JokeDigger
                MessageBox.Show("收藏夹为空，请返回信息频道重新添加信息！");
            }
 
-           // When the last item was deleted, arrayId equals the new count; the fields are cleared
-           // and arrayId is left one past the end.
+           // When the last item was deleted, arrayId equals the new count; the one before it
+           // takes its place (none when the list is empty).
            if (((App)Application.Current).arrayId >= ((App)Application.Current).arrayCount)
            {
-               scrollableTextBlock1.Text = "";
-               author.Text = "";
-               return;
+               ((App)Application.Current).arrayId = ((App)Application.Current).arrayCount - 1;
            }
 
            if (((App)Application.Current).arrayId < ((App)Application.Current).arrayCount && ((App)Application.Current).arrayCount != 0)

@@ -188,14 +188,13 @@ namespace JokeDigger
           }
 
             string strshort = scrollableTextBlock1.Text;
-            string strtabloid = "";
+            string strtabloid = strshort;
 
             //根据字体大小进行设置
             int num = 35;
             // The preview keeps the first 35 characters, then "..." is added. For example, a
-            // 50-character text becomes 35 characters plus "...". A text of 35 characters or fewer
-            // produces only "...", because strtabloid starts empty and is filled only in the long
-            // case.
+            // 50-character text becomes 35 characters plus "...", and a text of 35 characters or
+            // fewer is kept whole before the "...".
             if (strshort.Length > num)
             {
                 strtabloid = strshort.Remove(num);
