@@ -28,9 +28,6 @@ namespace Microsoft.Phone
 
         public bool Closed { get; private set; }
 
-        /// <summary>What ended the app when a handler's exception was not handled (App.Quit's included).</summary>
-        public Exception Unhandled { get; private set; }
-
         /// <summary>
         /// Starts the app of appAssembly with isolatedStorage (created if missing) as the current
         /// directory, and waits until the start page is shown.
@@ -102,7 +99,6 @@ namespace Microsoft.Phone
         {
             if (Application.Current.RaiseUnhandledException(ex))
                 return;
-            Unhandled = ex;
             Closed = true;
             ui.Stop();
         }
