@@ -74,10 +74,10 @@ namespace Microsoft.Phone
                 PropertyInfo property = type.GetProperty(name.Substring(name.IndexOf('.') + 1));
                 if (property == null)
                     continue;
+                var list = property.GetValue(target) as IList;
                 foreach (XElement value in child.Elements())
                 {
                     object item = Create(root, value);
-                    var list = property.GetValue(target) as IList;
                     if (item == null)
                         continue;
                     if (list != null)
