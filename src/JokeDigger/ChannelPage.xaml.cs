@@ -138,8 +138,10 @@ namespace JokeDigger
         private void ApplicationBarIconButton_Back(object sender, EventArgs e)
         {
            
-            // strCurrentPage is null until the first response arrives, and Int32.Parse then
-            // throws; nothing here catches that.
+            // strCurrentPage is null until a list response has been parsed; there is no page to
+            // step from then.
+            if (strCurrentPage == null)
+                return;
             int iCurrent = Int32.Parse(strCurrentPage);
             iCurrent--;
                        
@@ -174,6 +176,8 @@ namespace JokeDigger
 
         private void ApplicationBarIconButton_Next(object sender, EventArgs e)
         {
+            if (strCurrentPage == null)
+                return;
             int iCurrent = Int32.Parse(strCurrentPage);
             int iPageCount = Int32.Parse(strPageCount);
             iCurrent++;

@@ -84,5 +84,16 @@ namespace JokeDigger.Tests
             Assert.Contains("网络异常，请重试！", Said());
             Assert.False(phone.Closed);
         }
+
+        [Fact]
+        public void PagingAfterAFailedListLoadKeepsTheAppRunning()
+        {
+            StopService();
+            phone.Tap(1);
+            phone.Press("上一页");
+            phone.Press("下一页");
+            Assert.Contains("=== ChannelPage ===", Screen);
+            Assert.False(phone.Closed);
+        }
     }
 }
