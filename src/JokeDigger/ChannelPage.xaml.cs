@@ -75,9 +75,11 @@ namespace JokeDigger
             {
                 using (StreamReader sr = new StreamReader(e.Result))
                 {
-                    // Clears the list before parsing; on a parse error the list stays empty while
-                    // the page number may already be updated.
+                    // Clears the rows and their ids before parsing; on a parse error the list stays
+                    // empty while the page number may already be updated.
                     myLists.Clear();
+                    listsmsid.Clear();
+                    ((App)Application.Current).arrayIds.Clear();
 
                     XElement xelement = XElement.Load(e.Result);
 

@@ -32,6 +32,8 @@ namespace JokeDigger.Tests
             phone.Tap(3);
             Assert.Contains("=== SmsPage ===", Screen);
             Assert.Contains("早睡早起身体好。", Screen);
+            phone.Back();
+            Assert.Equal(5, ((ChannelPage)((App)System.Windows.Application.Current).RootFrame.Content).listsmsid.Count);
         }
 
         [Fact]
