@@ -73,7 +73,7 @@ namespace JokeDigger
            {
                // After removal the next item shifts into the same index, so arrayId is kept and
                // the item now at that position is shown.
-               App.ViewModel.DeleteToDoItem(App.ViewModel.AllJokeItems[((App)Application.Current).arrayId]);
+               App.ViewModel.DeleteJokeItem(App.ViewModel.AllJokeItems[((App)Application.Current).arrayId]);
            }
 
            ((App)Application.Current).arrayId = tempid;

@@ -211,9 +211,9 @@ namespace JokeDigger
             
             };
 
-            // AddToDoItem also updates AllJokeItems, which is what the duplicate check above
+            // AddJokeItem also updates AllJokeItems, which is what the duplicate check above
             // scans.
-            App.ViewModel.AddToDoItem(newJokeItem);
+            App.ViewModel.AddJokeItem(newJokeItem);
             MessageBox.Show("收藏成功！");
       
 

@@ -10,16 +10,16 @@ namespace JokeOperateDB
 {
     public class OperateDB : INotifyPropertyChanged
     {
-        private JokeDateContext toDoDB;
+        private JokeDateContext jokeDB;
         private ObservableCollection<JokeItem> _allJokeItems;
 
         /// <summary>
         /// The connection string is handed unchanged to the context; AllJokeItems stays null until
         /// LoadCollectionsFromDatabase runs.
         /// </summary>
-        public OperateDB(string toDoDBConnectionString)
+        public OperateDB(string jokeDBConnectionString)
         {
-            toDoDB = new JokeDateContext(toDoDBConnectionString);
+            jokeDB = new JokeDateContext(jokeDBConnectionString);
         }
 
         public ObservableCollection<JokeItem> AllJokeItems
@@ -36,7 +36,7 @@ namespace JokeOperateDB
         }
         public void SaveChangesToDB()
         {
-            toDoDB.SubmitChanges();
+            jokeDB.SubmitChanges();
         }
         /// <summary>
         /// Replaces the whole collection, so bindings to the old instance must be refreshed through
@@ -44,29 +44,29 @@ namespace JokeOperateDB
         /// </summary>
         public void LoadCollectionsFromDatabase()
         {
-            var toDoItemsInDB = from JokeItem todo in toDoDB.Items
-                                select todo;
-            AllJokeItems = new ObservableCollection<JokeItem>(toDoItemsInDB);
+            var jokeItemsInDB = from JokeItem joke in jokeDB.Items
+                                select joke;
+            AllJokeItems = new ObservableCollection<JokeItem>(jokeItemsInDB);
         }
         /// <summary>
         /// Submits before adding to the collection so the item shown already carries its
         /// database-assigned JokeId; a failed submit throws and the collection is left unchanged.
         /// </summary>
-        public void AddToDoItem(JokeItem newToDoItem)
+        public void AddJokeItem(JokeItem newJokeItem)
         {
-            toDoDB.Items.InsertOnSubmit(newToDoItem);
-            toDoDB.SubmitChanges();
-            AllJokeItems.Add(newToDoItem);
+            jokeDB.Items.InsertOnSubmit(newJokeItem);
+            jokeDB.SubmitChanges();
+            AllJokeItems.Add(newJokeItem);
         }
         /// <summary>
         /// Removes from the collection first; if the submit then fails, the item is gone from the
         /// view but still in the database.
         /// </summary>
-        public void DeleteToDoItem(JokeItem toDoForDelete)
+        public void DeleteJokeItem(JokeItem jokeForDelete)
         {
-            AllJokeItems.Remove(toDoForDelete);
-            toDoDB.Items.DeleteOnSubmit(toDoForDelete);
-            toDoDB.SubmitChanges();
+            AllJokeItems.Remove(jokeForDelete);
+            jokeDB.Items.DeleteOnSubmit(jokeForDelete);
+            jokeDB.SubmitChanges();
         }
         public event PropertyChangedEventHandler PropertyChanged;
         private void NotifyPropertyChanged(string propertyName)

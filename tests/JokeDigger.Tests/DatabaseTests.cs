@@ -39,13 +39,13 @@ namespace JokeDigger.Tests
         public void FavouritesAreKeptAcrossStartsAndDeletedForGood()
         {
             OperateDB favourites = NewDatabase();
-            favourites.AddToDoItem(Joke("第一条"));
-            favourites.AddToDoItem(Joke("第二条"));
+            favourites.AddJokeItem(Joke("第一条"));
+            favourites.AddJokeItem(Joke("第二条"));
             Assert.NotEqual(favourites.AllJokeItems[0].JokeId, favourites.AllJokeItems[1].JokeId);
 
             OperateDB next = Reopen();
             Assert.Equal(new[] { "第一条", "第二条" }, next.AllJokeItems.Select(j => j.ItemText));
-            next.DeleteToDoItem(next.AllJokeItems[0]);
+            next.DeleteJokeItem(next.AllJokeItems[0]);
 
             Assert.Equal(new[] { "第二条" }, Reopen().AllJokeItems.Select(j => j.ItemText));
         }
@@ -57,7 +57,7 @@ namespace JokeDigger.Tests
             JokeItem joke = Joke("第三条");
             joke.ItemAuthor = null;
 
-            Assert.ThrowsAny<Exception>(() => favourites.AddToDoItem(joke));
+            Assert.ThrowsAny<Exception>(() => favourites.AddJokeItem(joke));
             Assert.Empty(favourites.AllJokeItems);
             Assert.Empty(Reopen().AllJokeItems);
         }

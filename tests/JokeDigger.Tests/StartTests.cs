@@ -12,7 +12,7 @@ namespace JokeDigger.Tests
             Assert.StartsWith("=== MainPage ===", Screen);
             Assert.Contains("[menu] 收藏 | 关于", Screen);
             Assert.True(File.Exists("isostore:/JokeDigger.sdf"));
-            phone.Run(() => App.ViewModel.AddToDoItem(new JokeItem { ItemText = "早睡早起身体好。", ItemTabloidText = "早睡早起身体好。...", ItemAuthor = "作者:老张" }));
+            phone.Run(() => App.ViewModel.AddJokeItem(new JokeItem { ItemText = "早睡早起身体好。", ItemTabloidText = "早睡早起身体好。...", ItemAuthor = "作者:老张" }));
 
             StopService();
             Restart();
