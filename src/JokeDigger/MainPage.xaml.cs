@@ -16,16 +16,16 @@ namespace JokeDigger
     public partial class MainPage : PhoneApplicationPage
     {
         public List<MyList> list;
-        public List<string> list1;
-        public List<string> list2;
-        public List<string> list3;
+        public List<string> channelCids;
+        public List<string> channelCounts;
+        public List<string> channelNames;
         public MainPage()
         {
             InitializeComponent();
             list = new List<MyList>();
-            list1 = new List<string>();
-            list2 = new List<string>();
-            list3 = new List<string>();
+            channelCids = new List<string>();
+            channelCounts = new List<string>();
+            channelNames = new List<string>();
         }
 
         /// <summary>
@@ -55,8 +55,8 @@ namespace JokeDigger
         }
 
         /// <summary>
-        /// Builds the channel list from the downloaded XML. list3, list1 and list2 hold name, cid
-        /// and count at matching indexes, one entry per item element.
+        /// Builds the channel list from the downloaded XML. channelNames, channelCids and
+        /// channelCounts hold name, cid and count at matching indexes, one entry per item element.
         /// </summary>
         private void webClient_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
@@ -73,11 +73,11 @@ namespace JokeDigger
                     foreach(XElement rootElement in xmlResult.Elements("item"))
                     {
                         //获取XML文件中的item节点的值
-                        list3.Add((string)rootElement.Element("channelname"));
+                        channelNames.Add((string)rootElement.Element("channelname"));
                         string cid = (string)rootElement.Element("cid");
-                        list1.Add(cid);
+                        channelCids.Add(cid);
                         string count = (string)rootElement.Element("count");
-                        list2.Add(count);
+                        channelCounts.Add(count);
                     }
                     
                     {
@@ -86,64 +86,64 @@ namespace JokeDigger
                         // never bound, and the network error message is shown.
                         MyList myItem = new MyList();
                         myItem.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image001.png", UriKind.Relative));
-                        myItem.ItemText = list3[0];
-                        myItem.ItemNum = list2[0];
+                        myItem.ItemText = channelNames[0];
+                        myItem.ItemNum = channelCounts[0];
                         list.Add(myItem);
 
                         {
                             MyList myItem1 = new MyList();
                             myItem1.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image008.png", UriKind.Relative));
-                            myItem1.ItemText = list3[1];
-                            myItem1.ItemNum = list2[1];
+                            myItem1.ItemText = channelNames[1];
+                            myItem1.ItemNum = channelCounts[1];
                             list.Add(myItem1);
 
                                 {
                                     MyList myItem2 = new MyList();
                                     myItem2.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image002.png", UriKind.Relative));
-                                    myItem2.ItemText = list3[2];
-                                    myItem2.ItemNum = list2[2];
+                                    myItem2.ItemText = channelNames[2];
+                                    myItem2.ItemNum = channelCounts[2];
                                     list.Add(myItem2);
 
                                     {
                                         MyList myItem3 = new MyList();
                                        myItem3.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image006.png", UriKind.Relative));
-                                        myItem3.ItemText = list3[3];
-                                        myItem3.ItemNum = list2[3];
+                                        myItem3.ItemText = channelNames[3];
+                                        myItem3.ItemNum = channelCounts[3];
                                         list.Add(myItem3);
 
                                         {
                                             MyList myItem4 = new MyList();
                                             myItem4.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image007.png", UriKind.Relative));
-                                            myItem4.ItemText = list3[4];
-                                            myItem4.ItemNum = list2[4];
+                                            myItem4.ItemText = channelNames[4];
+                                            myItem4.ItemNum = channelCounts[4];
                                             list.Add(myItem4);
 
                                             {
                                                 MyList myItem5 = new MyList();
                                                 myItem5.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/jd.png", UriKind.Relative));
-                                                myItem5.ItemText = list3[5];
-                                                myItem5.ItemNum = list2[5];
+                                                myItem5.ItemText = channelNames[5];
+                                                myItem5.ItemNum = channelCounts[5];
                                                 list.Add(myItem5);
 
                                                 {
                                                     MyList myItem6 = new MyList();
                                                     myItem6.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image005.png", UriKind.Relative));
-                                                    myItem6.ItemText = list3[6];
-                                                    myItem6.ItemNum = list2[6];
+                                                    myItem6.ItemText = channelNames[6];
+                                                    myItem6.ItemNum = channelCounts[6];
                                                     list.Add(myItem6);
 
                                                     {
                                                      MyList myItem7 = new MyList();
                                                     myItem7.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image003.png", UriKind.Relative));
-                                                    myItem7.ItemText = list3[7];
-                                                    myItem7.ItemNum = list2[7];
+                                                    myItem7.ItemText = channelNames[7];
+                                                    myItem7.ItemNum = channelCounts[7];
                                                     list.Add(myItem7);
 
                                                     {
                                                      MyList myItem8 = new MyList();
                                                     myItem8.Pic = new System.Windows.Media.Imaging.BitmapImage(new Uri("/JokeDigger;component/Images/image004.png", UriKind.Relative));
-                                                    myItem8.ItemText = list3[8];
-                                                    myItem8.ItemNum = list2[8];
+                                                    myItem8.ItemText = channelNames[8];
+                                                    myItem8.ItemNum = channelCounts[8];
                                                     list.Add(myItem8);
                                                     // The source is bound only after all nine items are
                                                     // built.
@@ -173,15 +173,17 @@ namespace JokeDigger
         }
 
         /// <summary>
-        /// Maps the chosen row back to its cid by position, relying on list and list1 sharing
-        /// indexes. The App fields are set before navigating so the channel page can read them.
+        /// Maps the chosen row back to its cid by position, relying on list and channelCids
+        /// sharing indexes. The App fields are set before navigating so the channel page can read
+        /// them.
         /// </summary>
         private void listGoods_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListBox lb = sender as ListBox;
-            // SelectedIndex is -1 when the selection is cleared, which makes list1[index] throw.
+            // SelectedIndex is -1 when the selection is cleared, which makes channelCids[index]
+            // throw.
             int index = lb.SelectedIndex;
-            (Application.Current as App).strcid = list1[index];
+            (Application.Current as App).strcid = channelCids[index];
             (Application.Current as App).flag = "0";
             (Application.Current as App).page = "1";
             NavigationService.Navigate(new Uri("/ChannelPage.xaml", UriKind.Relative));
