@@ -19,25 +19,25 @@ namespace JokeDigger
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
             
-            string s = "开心挖土机";
-            string s1 = "版本号： v1.0.0";
-            string s2 = "开发者：Sample Studio";
-            string s3 = "开心挖土机『JokeDigger』是一个短信息共享平台，用户即可以在线阅读信息,将自己喜欢的信息收藏到手机端或发送给好友，也可以对收藏后的信息做编辑修改后再转发给好友。请大家一起挖掘开心，有快乐一起分享！";
-            string s4 = "WEB:http://www.jokeservice.example";
-            string s5 = "Email: support@jokeservice.example";
+            string appName = "开心挖土机";
+            string version = "版本号： v1.0.0";
+            string developer = "开发者：Sample Studio";
+            string description = "开心挖土机『JokeDigger』是一个短信息共享平台，用户即可以在线阅读信息,将自己喜欢的信息收藏到手机端或发送给好友，也可以对收藏后的信息做编辑修改后再转发给好友。请大家一起挖掘开心，有快乐一起分享！";
+            string web = "WEB:http://www.jokeservice.example";
+            string email = "Email: support@jokeservice.example";
             
             string strTemp;
 
             // Each field goes on its own line, with blank lines before and after the description.
-            strTemp = s;
+            strTemp = appName;
             strTemp += System.Environment.NewLine;
-            strTemp = strTemp + s1 + System.Environment.NewLine;
-            strTemp = strTemp + s2 + System.Environment.NewLine;
+            strTemp = strTemp + version + System.Environment.NewLine;
+            strTemp = strTemp + developer + System.Environment.NewLine;
             strTemp += System.Environment.NewLine;
-            strTemp = strTemp + s3 + System.Environment.NewLine;
+            strTemp = strTemp + description + System.Environment.NewLine;
             strTemp += System.Environment.NewLine;
-            strTemp = strTemp + s4 + System.Environment.NewLine;
-            strTemp = strTemp + s5 + System.Environment.NewLine;
+            strTemp = strTemp + web + System.Environment.NewLine;
+            strTemp = strTemp + email + System.Environment.NewLine;
 
             abouttext.Text = strTemp;
 
