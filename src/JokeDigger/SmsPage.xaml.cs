@@ -123,8 +123,8 @@ namespace JokeDigger
 
             // Compare returns 0 only for an exact "0"; any other value, including an empty string,
             // triggers a request.
-            int iDate = string.Compare(preid, "0");
-            if (iDate != 0)
+            int iCompare = string.Compare(preid, "0");
+            if (iCompare != 0)
             {
                 struri = "http://content.jokeservice.example/secvms/android2/vmsg.xml.php?id=";
                 struri += preid;
@@ -146,8 +146,8 @@ namespace JokeDigger
 
         private void ApplicationBarIconButton_Next(object sender, EventArgs e)
         {
-            int iDate = string.Compare(nextid, "0");
-            if (iDate != 0)
+            int iCompare = string.Compare(nextid, "0");
+            if (iCompare != 0)
             {
                 struri = "http://content.jokeservice.example/secvms/android2/vmsg.xml.php?id=";
                 struri += nextid;
