@@ -22,7 +22,7 @@ namespace JokeDigger
         /// <summary>
         /// A single OperateDB shared by all pages, created once in the App constructor.
         /// </summary>
-        static JokeOperateDB.OperateDB viewModel;
+        static OperateDB viewModel;
         public static OperateDB ViewModel
         {
             get
@@ -110,7 +110,7 @@ namespace JokeDigger
                     db.CreateDatabase();
                 }
             }
-            viewModel = new JokeOperateDB.OperateDB(filePath);
+            viewModel = new OperateDB(filePath);
             viewModel.LoadCollectionsFromDatabase();
          
             arrayIds = new List<string>();

@@ -95,8 +95,7 @@ namespace JokeDigger
                     ((App)Application.Current).pageCount = Int32.Parse(strPageCount);
 
                     //几页
-                    string text = strCurrentPage + "/" + strPageCount;
-                    ChannelPageNum.Text = text;
+                    ChannelPageNum.Text = strCurrentPage + "/" + strPageCount;
                     //**********************************************************
 
                     foreach (XElement article in xelement.Elements("item"))

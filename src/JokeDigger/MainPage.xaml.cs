@@ -74,10 +74,8 @@ namespace JokeDigger
                     {
                         //获取XML文件中的item节点的值
                         channelNames.Add((string)rootElement.Element("channelname"));
-                        string cid = (string)rootElement.Element("cid");
-                        channelCids.Add(cid);
-                        string count = (string)rootElement.Element("count");
-                        channelCounts.Add(count);
+                        channelCids.Add((string)rootElement.Element("cid"));
+                        channelCounts.Add((string)rootElement.Element("count"));
                     }
                     
                     {

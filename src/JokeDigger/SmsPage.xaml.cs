@@ -226,7 +226,7 @@ namespace JokeDigger
         private void ApplicationBarIconButton_SendSMS(object sender, EventArgs e)
         {
             SmsComposeTask smsComposeTask = new SmsComposeTask();
-            smsComposeTask.Body = (string)(scrollableTextBlock1.Text);
+            smsComposeTask.Body = scrollableTextBlock1.Text;
             smsComposeTask.Show();
                     
 
